@@ -85,6 +85,8 @@ namespace UnityEngine {
 			Console.WriteLine("[quit]");
 			quitting?.Invoke();
 		}
+
+		internal static void Clear() { quitting = null; }
 	}
 
 	public static class Resources {

@@ -10,6 +10,7 @@ namespace UnityEngine.SceneManagement {
 			Time.timeAsDouble = 0;
 			Time.frameCount = 0;
 			Input.keysReleased.Clear();
+			Application.Clear();
 			UnityEngine.Advertisements.Advertisement.Clear();
 			Wazzapps.WazzappsAds.Clear();
 			PlatformDialog.Clear();
