@@ -180,8 +180,12 @@ public class Manager : MonoBehaviour
         pipeline_object = objectPipes[0];
         light_object = objectLight[0];
 
-        WazzStartAdCor = WazzStartAd(1f);
-        StartCoroutine(WazzStartAdCor);
+        // The start ad shows at most once in five minutes.
+        if (SFun.checkWazzAdShow())
+        {
+            WazzStartAdCor = WazzStartAd(1f);
+            StartCoroutine(WazzStartAdCor);
+        }
 
         WazzappsAds.AdClosed += WazzappsAds_AdClosed;
         WazzappsAds.ButtonLoaded += WazzapsAds_ButtonLoaded;
@@ -1664,6 +1668,7 @@ public class Manager : MonoBehaviour
         Texture2D tex = new Texture2D((int)(Screen.width * 0.4), (int)(Screen.height * 0.75), TextureFormat.RGB24, false);
         tex.ReadPixels(new Rect((int)(Screen.width * 0.3), (int)(Screen.height * 0.15), (int)(Screen.width * 0.4), (int)(Screen.height * 0.75)), 0, 0);
         tex.Apply();
+        PlatformShare.Share(url, tex);
     }
 
     IEnumerator runSoundWait(float waitTime)

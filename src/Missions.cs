@@ -19,7 +19,7 @@ public class Missions : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// The three lists are indexed by mission number minus one, so each must hold at least
-		// thirteen entries, and setMissionComplete reads one past the completed mission.
+		// thirteen entries; setMissionComplete also reads the entry after the completed mission.
 		missionNameArray = GetComponent<LanguagePack>().createMissionName();
 		missionArray = GetComponent<LanguagePack>().createMissions();
 		missionNumArray = GetComponent<LanguagePack>().createMissionNum();
@@ -394,8 +394,8 @@ public class Missions : MonoBehaviour {
 
 	/// <summary>
 	/// Saves the completion before filling the pop-ups. missionNumArray[missionNum] and
-	/// missionArray[missionNum] describe the next mission, so both lists need an entry after
-	/// mission 13.
+	/// missionArray[missionNum] describe the next mission; after mission 13 there is none, and the
+	/// next-mission text is left as it is.
 	/// </summary>
 	void setMissionComplete(int missionNum){
 		missionComplete.SetActive (true);
@@ -407,7 +407,8 @@ public class Missions : MonoBehaviour {
 			SFun.getChildGameObject (missionComplete, "missionnum").GetComponent<Text> ().text = missionNumArray[missionNum-1] + "\ncompleted!";
 		}
 
-		SFun.getChildGameObject (missionNext, "missionnext").GetComponent<Text> ().text = missionNumArray[missionNum] + "\n" +missionArray[missionNum];
+		if (missionNum < missionNumArray.Count)
+			SFun.getChildGameObject (missionNext, "missionnext").GetComponent<Text> ().text = missionNumArray[missionNum] + "\n" +missionArray[missionNum];
 
 		GetComponent<Manager> ().stopTainMotion ();
 	}
