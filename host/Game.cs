@@ -264,6 +264,14 @@ public class Game {
 		Frame();
 	}
 
+	/// <summary>The nearest spawned station, or traffic light, ahead of the cab; null if none.</summary>
+	public Transform Ahead(bool station) {
+		float z = camera.transform.position.z;
+		return gameScreen.transform.Cast<Transform>().Where(t => t.position.z >= z && (station
+			? manager.objectStations.Any(s => s.name + "(Clone)" == t.name) : t.name.StartsWith("traffic_light")))
+			.OrderBy(t => t.position.z).FirstOrDefault();
+	}
+
 	static readonly string[] lamps = { "red", "green", "red2", "green2", "display_cabin_light", "display_cabin_yes_light",
 		"display_cabin_light2", "display_cabin_yes_light2", "display_cabin_passed_light2" };
 
@@ -285,10 +293,7 @@ public class Game {
 		if (cab == "") return screen.ToString();
 
 		float z = camera.transform.position.z;
-		Transform signal = gameScreen.transform.Cast<Transform>().Where(t => t.name.StartsWith("traffic_light") && t.position.z >= z)
-			.OrderBy(t => t.position.z).FirstOrDefault();
-		Transform station = gameScreen.transform.Cast<Transform>().Where(t => manager.objectStations.Any(s => s.name + "(Clone)" == t.name) && t.position.z >= z)
-			.OrderBy(t => t.position.z).FirstOrDefault();
+		Transform signal = Ahead(false), station = Ahead(true);
 		screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "  lever {0:F0}  speed {1:F1}  z {2:F1}  map {3:F3}{4}{5}",
 			Lever.value, manager.speedCamera, z, SFun.getChildGameObject(camera, "point").GetComponent<Animation>()["DisplayAnim"].time,
 			signal == null ? "" : "  signal " + (SFun.getChildGameObject(signal.gameObject, "green_light").activeSelf ? "green" : "red") + " in " + (int)(signal.position.z - z),

@@ -263,7 +263,7 @@ namespace UnityEngine {
 
 		internal static void StopAll(GameObject gameObject) { running.RemoveAll(c => c.owner.gameObject == gameObject); }
 
-		internal static void Clear() { running.Clear(); }
+		internal static void ClearCoroutines() { running.Clear(); }
 
 		/// <summary>Calls the named message (Awake, Start, Update, OnPreCull...) if the script has
 		/// it, public or not; an exception is logged and play goes on, as the engine does.</summary>

@@ -6,7 +6,7 @@ namespace UnityEngine.SceneManagement {
 		/// stand-ins back to their start.</summary>
 		public static void NewScene() {
 			GameObject.scene.Clear();
-			MonoBehaviour.Clear();
+			MonoBehaviour.ClearCoroutines();
 			Time.timeAsDouble = 0;
 			Time.frameCount = 0;
 			Input.keysReleased.Clear();
