@@ -10,8 +10,6 @@ namespace UnityEngine {
 	public class Object {
 		public string name { get; set; }
 
-		public override string ToString() { return name; }
-
 		public static T Instantiate<T>(T original) where T : Object {
 			return (T)(Object)((GameObject)(Object)original).Copy(null);
 		}
@@ -57,7 +55,6 @@ namespace UnityEngine {
 			foreach (Type type in components) if (!typeof(Transform).IsAssignableFrom(type)) AddComponent(type);
 		}
 
-		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return active; } }
 		public bool activeInHierarchy { get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); } }
 		public void SetActive(bool value) { active = value; }
@@ -119,11 +116,8 @@ namespace UnityEngine {
 
 		public GameObject gameObject { get { return owner; } internal set { owner = value; name = value.name; } }
 		public Transform transform { get { return owner.transform; } }
-		public string tag { get { return owner.tag; } set { owner.tag = value; } }
-		public bool CompareTag(string value) { return owner.CompareTag(value); }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
 		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		internal virtual Component Clone() { return (Component)MemberwiseClone(); }

@@ -29,7 +29,7 @@ namespace UnityEngine {
 		public static void SetRevertBackfacing(bool revertBackFaces) { invertCulling = revertBackFaces; }
 	}
 
-	public enum TextureFormat { RGB24, RGBA32 }
+	public enum TextureFormat { RGB24 }
 
 	/// <summary>Pixels row by row from the bottom left.</summary>
 	public sealed class Texture2D : Object {

@@ -19,6 +19,18 @@ public class RuleTests {
 	}
 
 	[Fact]
+	public void AbandonedStationIsAStopOnlyForMissionEightAndOpensNoDoors() {
+		Game game = Ride("chooseOne", ("mission7", 1)).Lines("slider 150");
+		while (!game.Ahead(true).gameObject.CompareTag("Station15")) game.Frame();
+		game.Lines("slider 40", "wait 10").DriveToStation();
+		Assert.Equal(1, PlayerPrefs.GetInt("mission8"));
+		Assert.Equal("Mission #8\ncompleted!", Text(game.missionComplete, "missionnum"));
+		Assert.False(On(game.gameMenu, "display_cabin_yes_light"));
+		game.Lines("missionCompletedHide", "missionNextHide", "closeDoors");
+		Assert.False(On(game.gameMenu, "red"));
+	}
+
+	[Fact]
 	public void StationHintsUseTheCabTwoCopiesAndLeadToTheTicker() {
 		Game game = Ride("chooseTwo", ("choose2", 1), ("tutor8", 0), ("tutor10", 0)).DriveToStation();
 		Transform doors = Find(game.gameMenu, "doors2").transform;
