@@ -17,7 +17,7 @@ using Wazzapps;
 public class Game {
 	public const int FramesPerSecond = 30;
 
-	public readonly GameObject camera, canvas, gameScreen, mainMenu, chooseMenu, gameMenu, tutorialMenu, achieveMenu,
+	public readonly GameObject camera, gameScreen, mainMenu, chooseMenu, gameMenu, tutorialMenu, achieveMenu,
 		missionComplete, nextMission, shareMenu, mirror, strip;
 	public readonly Manager manager;
 	public bool quit;
@@ -100,7 +100,7 @@ public class Game {
 		manager.pipeline_start_right = pipesRight;
 		manager.light_start = lightStart;
 
-		canvas = Add(null, "Canvas");
+		GameObject canvas = Add(null, "Canvas");
 		mainMenu = Add(canvas, "mainMenu");
 		Images(mainMenu, "start", "more", "achieve", "logo");
 		GameObject adv = Add(mainMenu, "adv");
@@ -211,7 +211,7 @@ public class Game {
 		return trafficLight;
 	}
 
-	public Slider Lever { get { return manager.choose == 1 ? manager.speedSlider : manager.speedSlider2; } }
+	Slider Lever { get { return manager.choose == 1 ? manager.speedSlider : manager.speedSlider2; } }
 
 	/// <summary>One frame: Start where due, Update, coroutines, animations, the cameras' render
 	/// callbacks, then the coroutines waiting for the end of the frame.</summary>

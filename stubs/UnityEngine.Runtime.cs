@@ -106,8 +106,7 @@ namespace UnityEngine {
 	}
 
 	public static class Random {
-		static System.Random random = new System.Random();
-		public static void InitState(int seed) { random = new System.Random(seed); }
+		static readonly System.Random random = new System.Random();
 		/// <summary>min included, max excluded.</summary>
 		public static int Range(int min, int max) { return random.Next(min, max); }
 	}
