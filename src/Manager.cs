@@ -130,6 +130,7 @@ public class Manager : MonoBehaviour
     private GameObject light_object;
 
     private IEnumerator waitPassWaitCour;
+    private IEnumerator appPassWaitCour;
     private IEnumerator showedAdWaitCour;
 
     void Awake()
@@ -1827,7 +1828,8 @@ public class Manager : MonoBehaviour
                     {
                         if (!closed_s.isPlaying) closed_s.Play();
                     }
-                    StartCoroutine(appPassWait(2f, false));
+                    appPassWaitCour = appPassWait(2f, false);
+                    StartCoroutine(appPassWaitCour);
                 }
                 else
                 {
@@ -2161,8 +2163,10 @@ public class Manager : MonoBehaviour
         rightPipes.Clear();
         allLight.Clear();
 
-        // Of the coroutines, only the pending first load is stopped here.
+        // Of the coroutines, only a pending first load, door opening or door closing is stopped
+        // here; startDoors is set again below.
         if (waitPassWaitCour != null) StopCoroutine(waitPassWaitCour);
+        if (appPassWaitCour != null) StopCoroutine(appPassWaitCour);
         if (stop.isPlaying) stop.Stop();
         if (start.isPlaying) start.Stop();
         if (run.isPlaying) run.Stop();
@@ -2202,6 +2206,7 @@ public class Manager : MonoBehaviour
         firstTrafficLight = true;
         stationStop = true;
         openDoors = true;
+        startDoors = true;
         startMotion = false;
         stopMotion = false;
         speedSlider.value = 0;

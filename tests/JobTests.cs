@@ -250,7 +250,15 @@ public class JobTests {
 		Assert.Equal(0, game.Z());
 		Assert.Null(game.Ahead(true));
 
-		game.Lines("StartGame", "chooseOne", "key Escape");
+		// Back within the 2 s after the doors open at a station: the next ride's doors still close.
+		game.Lines("StartGame", "chooseOne", "wait 5", "closeDoors", "wait 3").DriveToStation().Lines("closeDoors", "wait 1", "Back");
+		game.Lines("StartGame", "chooseOne", "wait 5", "closeDoors", "wait 0.5");
+		Assert.True(On(game.gameMenu, "green"));
+		// ... or after they close: the next ride stays at the platform until its doors close.
+		game.Lines("Back", "StartGame", "chooseOne", "wait 2", "slider 40", "wait 3");
+		Assert.Equal(0, game.Z());
+
+		game.Lines("key Escape");
 		Assert.True(game.mainMenu.activeSelf);
 		Assert.False(game.quit);
 		game.Lines("key Escape");
