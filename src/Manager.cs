@@ -1032,7 +1032,7 @@ public class Manager : MonoBehaviour
             newTahoArrowRot = tahoArrow.transform.rotation;
             newTahoArrowRot.x = 0;
             newTahoArrowRot.y = 0;
-            newTahoArrowRot.z = (float)(-speedCamera / 4f * 0.0174532925199433f);
+            newTahoArrowRot.z = -speedCamera / 4f * Mathf.Deg2Rad;
             tahoArrow.transform.rotation = newTahoArrowRot;
         }
         else
@@ -1040,7 +1040,7 @@ public class Manager : MonoBehaviour
             newTahoArrowRot = tahoArrow2.transform.rotation;
             newTahoArrowRot.x = 0;
             newTahoArrowRot.y = 0;
-            newTahoArrowRot.z = (float)(-speedCamera / 4f * 0.0174532925199433f);
+            newTahoArrowRot.z = -speedCamera / 4f * Mathf.Deg2Rad;
             tahoArrow2.transform.rotation = newTahoArrowRot;
         }
 
@@ -1049,7 +1049,7 @@ public class Manager : MonoBehaviour
             newSpeedArrowRot = speedArrow.transform.rotation;
             newSpeedArrowRot.x = 0;
             newSpeedArrowRot.y = 0;
-            newSpeedArrowRot.z = (float)(-speedCamera / 2.6f * 0.0174532925199433f);
+            newSpeedArrowRot.z = -speedCamera / 2.6f * Mathf.Deg2Rad;
             speedArrow.transform.rotation = newSpeedArrowRot;
         }
         else
@@ -1057,7 +1057,7 @@ public class Manager : MonoBehaviour
             newSpeedArrowRot = speedArrow2.transform.rotation;
             newSpeedArrowRot.x = 0;
             newSpeedArrowRot.y = 0;
-            newSpeedArrowRot.z = (float)(-speedCamera / 2.6f * 0.0174532925199433f);
+            newSpeedArrowRot.z = -speedCamera / 2.6f * Mathf.Deg2Rad;
             speedArrow2.transform.rotation = newSpeedArrowRot;
         }
     }
