@@ -1330,8 +1330,8 @@ public class Manager : MonoBehaviour
             position.x = -2;
             position.y = 36.7f;
             position.z = allArch[allArch.Count - 1].transform.position.z + (archWidth * 3f);
-            GameObject anm = objectStations[countStations - 1];
-            GameObject station = Instantiate(anm, position, anm.transform.rotation);
+            GameObject stationPrefab = objectStations[countStations - 1];
+            GameObject station = Instantiate(stationPrefab, position, stationPrefab.transform.rotation);
             station.transform.SetParent(gameScreen.transform);
             stationArray.Add(station);
             station.SetActive(true);
@@ -1875,11 +1875,11 @@ public class Manager : MonoBehaviour
     /// After the delay, plays the cheer. On a door opening it goes on to unload. At game start it
     /// only adds the first load of 200–599 passengers.
     /// </summary>
-    IEnumerator waitPassWait(float waitTime, bool sg)
+    IEnumerator waitPassWait(float waitTime, bool dopen)
     {
         yield return new WaitForSeconds(waitTime);
         if (!cheer.isPlaying) cheer.Play();
-        if (sg)
+        if (dopen)
         {
             StartCoroutine(appPassWait(0.5f, true));
         }
@@ -1900,30 +1900,30 @@ public class Manager : MonoBehaviour
         yield return new WaitForSeconds(waitTime);
         if (dopen)
         {
-            int anim = UnityEngine.Random.Range(100, 500);
+            int passengersOff = UnityEngine.Random.Range(100, 500);
             int start = PlayerPrefs.GetInt("countpasstravel");
-            int end = start + anim;
+            int end = start + passengersOff;
             SFun.getChildGameObject(gameMenu, "countpasstravel").GetComponent<SmoothCounter>().currentNumber = start;
             SFun.getChildGameObject(gameMenu, "countpasstravel").GetComponent<SmoothCounter>().setTo = end;
             PlayerPrefs.SetInt("countpasstravel", end);
-            countpasstrain -= anim;
+            countpasstrain -= passengersOff;
             if (countpasstrain <= 0) countpasstrain = 0;
             SFun.getChildGameObject(gameMenu, "countpasstrain").GetComponent<SmoothCounter>().setTo = countpasstrain;
 
             StartCoroutine(checkPassWait(0.5f, dopen));
             if (PlayerPrefs.GetInt("mission2") == 0)
             {
-                this.GetComponent<Missions>().startMission("mission2", anim);
+                this.GetComponent<Missions>().startMission("mission2", passengersOff);
             }
 
             if (PlayerPrefs.GetInt("mission10") == 0)
             {
-                this.GetComponent<Missions>().startMission("mission10", anim);
+                this.GetComponent<Missions>().startMission("mission10", passengersOff);
             }
 
             if (PlayerPrefs.GetInt("mission12") == 0)
             {
-                this.GetComponent<Missions>().startMission("mission12", anim);
+                this.GetComponent<Missions>().startMission("mission12", passengersOff);
             }
 
         }
