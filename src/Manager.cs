@@ -2034,8 +2034,7 @@ public class Manager : MonoBehaviour
     {
         advText.text = WazzappsAds.seeAlsoButton.Text;
         Texture2D _tex = WazzappsAds.seeAlsoButton.Texture;
-        Sprite _sprite = Sprite.Create(_tex, new Rect(0.0f, 0.0f, _tex.width, _tex.height), new Vector2(0.5f, 0.5f));
-        advImg.sprite = _sprite;
+        advImg.sprite = Sprite.Create(_tex, new Rect(0.0f, 0.0f, _tex.width, _tex.height), new Vector2(0.5f, 0.5f));
         buttonLoaded = true;
     }
 
